@@ -76,6 +76,20 @@ namespace Xframework2
             batch.DrawString(font, text, pos, color, rotation, font.MeasureString(text) * .5f, scale, effect, layerDepth);
         }
         /// <summary>
+        /// Print text centered on pos with a single scale, effect none and depth 0.
+        /// </summary>
+        public void Print(SpriteBatch batch, string text, Vector2 pos, Color color, float rotation, float scale)
+        {
+            Print(batch, text, pos, color, rotation, scale, SpriteEffects.None, 0f);
+        }
+        /// <summary>
+        /// Print text around offset with a single scale, effect none and depth 0.
+        /// </summary>
+        public void Print(SpriteBatch batch, string text, Vector2 pos, Color color, float rotation, Vector2 offset, float scale)
+        {
+            Print(batch, text, pos, color, rotation, offset, scale, SpriteEffects.None, 0f);
+        }
+        /// <summary>
         /// Print Text to the screen, use different x and y scales
         /// </summary>
         /// <param name="text">String to print</param>

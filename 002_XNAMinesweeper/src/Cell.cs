@@ -1,4 +1,5 @@
 using Microsoft.Xna.Framework;
+using Xframework2;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 

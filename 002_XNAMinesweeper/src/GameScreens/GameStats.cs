@@ -1,5 +1,4 @@
 using Xframework2;
-using Xframework2.Particles;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
