@@ -244,7 +244,7 @@ namespace XNAMinesweeper
             // cellstoReveal list.
             lock (locker)
             {
-                if (UsingBomb)
+                if (UsingBomb && !usedBomb)
                 {
                     UseBomb();
                     return false;
@@ -398,10 +398,10 @@ namespace XNAMinesweeper
                 // count stays the same.
                 if (this.firstMine == true)
                 {
-                    cells[x, y].IsMine = false;
                     // placeMine may pick a neighbour of this cell, so this cell's count can be
                     // non-zero afterwards.
                     placeMine();
+                    cells[x, y].IsMine = false;
                     return false;
                 }
 
@@ -430,7 +430,7 @@ namespace XNAMinesweeper
             }
                
 
-            else if (flagsLeft > 0 && cells[x, y].CellState == CellState.Hidden || cells[x, y].CellState == CellState.QuestionMarked)
+            else if (flagsLeft > 0 && (cells[x, y].CellState == CellState.Hidden || cells[x, y].CellState == CellState.QuestionMarked))
             {
                 XAudioEngine.PlaySoundEffect("Flag");
                 cells[x, y].Flag();

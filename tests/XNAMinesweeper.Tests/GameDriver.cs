@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Diagnostics;
 using System.Runtime.ExceptionServices;
-using System.Runtime.InteropServices;
+using System.Threading.Tasks;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Xframework2;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -15,22 +18,25 @@ namespace XNAMinesweeper.Tests
 {
     /// <summary>
     /// Runs Game1 as Program.cs does and plays a script on the game's own thread, one step per
-    /// update: an int waits that many updates, a Buttons value is pressed and released on the
-    /// virtual controller, an Action runs, and a Func&lt;bool&gt; waits until it holds.
+    /// frame: an int waits that many frames, a Buttons value is pressed and released on the
+    /// virtual controller, an Action runs, and a Func&lt;bool&gt; waits until it holds. A frame
+    /// ends with a draw: a slow game updates several times in one, and reads the controller only
+    /// once.
     /// </summary>
-    class GameDriver : GameComponent
+    class GameDriver : DrawableGameComponent
     {
-        private IEnumerator<object> script;
+        private Stack<IEnumerator<object>> script = new Stack<IEnumerator<object>>();
         private Exception failure;
         private Buttons? pressed;
         private Func<bool> until;
         private int wait;
         private int frames;
+        private bool ended;
+        private bool drawn;
 
         public static string StorageRoot;
 
-        [DllImport("libSDL2-2.0.so.0")]
-        private static extern bool SDL_SetHint(string name, string value);
+        private const string childVariable = "XNAMINESWEEPER_TEST_GAME";
 
         private GameDriver(Game game)
             : base(game)
@@ -39,40 +45,91 @@ namespace XNAMinesweeper.Tests
 
         /// <summary>
         /// Plays the script on a new Game1 with an empty save device; fullGame sets the trial
-        /// stand-in to the full game for this run only.
+        /// stand-in to the full game for this run only. Returns false when the game quit before the
+        /// script ended. Mesa's GL does not outlive a game in one process, so each game runs in a
+        /// process of its own: the test method runs again there, as Main below does.
         /// </summary>
-        public static void Run(Func<Game1, IEnumerable<object>> script, bool fullGame = false, string storageRoot = null)
+        public static bool Run(Func<Game1, IEnumerable<object>> script, bool fullGame = false, string storageRoot = null)
         {
+            if (Environment.GetEnvironmentVariable(childVariable) == null)
+            {
+                return runChild(new StackTrace().GetFrames().Select(f => f.GetMethod()).First(m => m.IsDefined(typeof(FactAttribute), false)));
+            }
+
             StorageRoot = storageRoot ?? Path.Combine(Path.GetTempPath(), "xnams-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("XNA_STORAGE_ROOT", StorageRoot);
             Guide.IsTrialMode = !fullGame;
-            Exception failure;
-            // Mesa's GLX crashes when SDL sets it up a second time in one process; EGL does not.
-            SDL_SetHint("SDL_VIDEO_X11_FORCE_EGL", "1");
+            using (Game1 game = new Game1())
+            {
+                GameDriver driver = new GameDriver(game);
+                driver.script.Push(script(game).GetEnumerator());
+                game.Components.Add(driver);
+                game.Run();
+                if (driver.failure != null)
+                {
+                    ExceptionDispatchInfo.Capture(driver.failure).Throw();
+                }
+                Console.WriteLine("ended: " + driver.ended);
+                return driver.ended;
+            }
+        }
+
+        private static bool runChild(MethodBase test)
+        {
+            ProcessStartInfo start = new ProcessStartInfo(Environment.ProcessPath);
+            start.ArgumentList.Add(typeof(GameDriver).Assembly.Location);
+            start.ArgumentList.Add(test.DeclaringType.FullName);
+            start.ArgumentList.Add(test.Name);
+            start.Environment[childVariable] = "1";
+            start.RedirectStandardOutput = true;
+            start.RedirectStandardError = true;
+            using (Process child = Process.Start(start))
+            {
+                Task<string> error = child.StandardError.ReadToEndAsync();
+                string output = child.StandardOutput.ReadToEnd();
+                if (!child.WaitForExit(300000))
+                {
+                    child.Kill(true);
+                }
+                Assert.True(child.ExitCode == 0, output + error.Result);
+                return output.Contains("ended: True");
+            }
+        }
+
+        /// <summary>
+        /// Runs one test method in this process: the type's and the method's names are the
+        /// arguments.
+        /// </summary>
+        public static int Main(string[] args)
+        {
+            int code = 0;
             try
             {
-                using (Game1 game = new Game1())
-                {
-                    GameDriver driver = new GameDriver(game);
-                    driver.script = script(game).GetEnumerator();
-                    game.Components.Add(driver);
-                    game.Run();
-                    failure = driver.failure;
-                }
+                object test = Activator.CreateInstance(Type.GetType(args[0]));
+                test.GetType().GetMethod(args[1]).Invoke(test, null);
             }
-            finally
+            catch (TargetInvocationException e)
             {
-                XStorageDeviceHandler.Stop();
-                Guide.IsTrialMode = true;
+                Console.Error.WriteLine(e.InnerException);
+                code = 1;
             }
-            if (failure != null)
-            {
-                ExceptionDispatchInfo.Capture(failure).Throw();
-            }
+            // Threads of the game's own may still run; the process ends here all the same.
+            Environment.Exit(code);
+            return code;
+        }
+
+        public override void Draw(GameTime gameTime)
+        {
+            drawn = true;
         }
 
         public override void Update(GameTime gameTime)
         {
+            if (!drawn)
+            {
+                return;
+            }
+            drawn = false;
             try
             {
                 step();
@@ -84,26 +141,19 @@ namespace XNAMinesweeper.Tests
             }
         }
 
-        /// <summary>
-        /// The managers are static, so they are let go here, while the game still runs, for the
-        /// next Game1 to set them up again.
-        /// </summary>
         private void finish()
         {
             VirtualGamePad.Detach();
-            XTextureManager.Deinitialize();
-            XFontManager.Deinitialize();
-            XAudioEngine.Deinitialize();
             Game.Exit();
         }
 
         private void step()
         {
-            if (!VirtualGamePad.IsAttached)
+            if (frames == 0)
             {
                 VirtualGamePad.Attach();
             }
-            if (++frames > 30000)
+            if (++frames > 5000)
             {
                 throw new TimeoutException("the script did not end");
             }
@@ -127,14 +177,24 @@ namespace XNAMinesweeper.Tests
                 }
                 until = null;
             }
-            if (!script.MoveNext())
+            while (!script.Peek().MoveNext())
             {
-                finish();
-                return;
+                script.Pop();
+                if (script.Count == 0)
+                {
+                    ended = true;
+                    finish();
+                    return;
+                }
             }
 
-            object next = script.Current;
-            if (next is int)
+            object next = script.Peek().Current;
+            if (next is IEnumerable<object>)
+            {
+                script.Push(((IEnumerable<object>)next).GetEnumerator());
+                step();
+            }
+            else if (next is int)
             {
                 wait = (int)next;
             }
@@ -177,9 +237,19 @@ namespace XNAMinesweeper.Tests
             return () => Top(game) is T;
         }
 
+        /// <summary>
+        /// Reads a field of the owner's class or of one of its bases.
+        /// </summary>
         public static T Field<T>(object owner, string name)
         {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+            for (Type type = owner.GetType(); ; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (field != null)
+                {
+                    return (T)field.GetValue(owner);
+                }
+            }
         }
     }
 }
