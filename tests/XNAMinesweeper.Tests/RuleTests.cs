@@ -228,7 +228,7 @@ namespace XNAMinesweeper.Tests
         {
             string root = Path.Combine(Path.GetTempPath(), "xnams-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(root, "XNAMinesweeper"));
-            File.WriteAllLines(Path.Combine(root, "XNAMinesweeper", "SaveGame"), new[] { "10", "10", "9", "1", "Easy", "0" });
+            File.WriteAllLines(Path.Combine(root, "XNAMinesweeper", "SaveGame"), new[] { "corrupt" });
             Run(script, storageRoot: root);
 
             IEnumerable<object> script(Game1 game)

@@ -419,6 +419,12 @@ namespace XNAMinesweeper.GameScreens
 
         public override void Update(float dT)
         {
+            // A save that failed to load leaves no board; the screen is already leaving.
+            if (CanKill)
+            {
+                return;
+            }
+
             screenManager.GameCamera.MoveTo(board.CursorPos(), 0.1f);
 
             stats.FlagsLeft = board.FlagsLeft;
