@@ -78,11 +78,14 @@ namespace XNAMinesweeper.Tests
                 settle(board);
                 Assert.True(all(cells).Count(c => c.CellState == CellState.Revealed) > 20);
                 Assert.NotEqual(CellState.Revealed, cells[mx, my].CellState);
-                Assert.Equal(1, cells[mx < 5 ? mx + 1 : mx - 1, my].Value);
                 for (int y = 0; y < 6; y++)
                 {
                     for (int x = 0; x < 6; x++)
                     {
+                        if (cells[x, y].CellState == CellState.Revealed)
+                        {
+                            Assert.Equal(Math.Abs(x - mx) <= 1 && Math.Abs(y - my) <= 1 ? 1 : 0, cells[x, y].Value);
+                        }
                         if (cells[x, y].CellState == CellState.Revealed && cells[x, y].Value == 0)
                         {
                             for (int j = Math.Max(0, x - 1); j <= Math.Min(5, x + 1); j++)
@@ -165,7 +168,6 @@ namespace XNAMinesweeper.Tests
                 Cell[] mines = all(cells).Where(c => c.IsMine).ToArray();
                 foreach (Cell mine in mines.Skip(1))
                 {
-                    reveal(board, cells[0, 0]);
                     PointAt(board, c => c == mine);
                     board.FlagCell();
                 }
