@@ -1,7 +1,8 @@
 // Stand-in for a game controller, a device these machines don't have: a virtual controller made with
 // SDL2's virtual joystick. SDL maps it as a standard pad, so MonoGame's own GamePad reads it as
 // player one. A test's own calls press, hold and release a Buttons value; when XNA_VIRTUAL_PAD is
-// set, lines on standard input do it: a Buttons name with an optional hold in ms, or "wait N".
+// set, lines on standard input do it: a Buttons name with an optional hold in ms, "wait N",
+// "hold NAME" and "release NAME" around other lines, or "unplug" and "plug" for the cable.
 // MonoGame only reads a controller that its own loop saw added, so it works under Game.Run().
 using System;
 using System.Collections.Generic;
@@ -168,7 +169,9 @@ namespace Microsoft.Xna.Framework.Input
             }
             else if (axes.ContainsKey(button))
             {
-                SDL_JoystickSetVirtualAxis(joystick, axes[button].Key, down ? axes[button].Value : (short)0);
+                // A trigger rests at the axis' minimum, as SDL starts it; at 0 it reads half pulled.
+                short rest = axes[button].Key >= 4 ? short.MinValue : (short)0;
+                SDL_JoystickSetVirtualAxis(joystick, axes[button].Key, down ? axes[button].Value : rest);
             }
         }
 
@@ -202,11 +205,38 @@ namespace Microsoft.Xna.Framework.Input
                 string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
                 int time = defaultHold;
                 Buttons button;
-                if (words.Length == 0 || (words.Length > 1 && !int.TryParse(words[1], out time)))
+                if (words.Length == 0)
                 {
                     continue;
                 }
-                if (words[0] == "wait")
+                if (words[0] == "unplug")
+                {
+                    Detach();
+                }
+                else if (words[0] == "plug")
+                {
+                    Attach();
+                }
+                else if (words[0] == "hold" || words[0] == "release")
+                {
+                    if (words.Length < 2 || !Enum.TryParse(words[1], true, out button))
+                    {
+                        Console.Error.WriteLine("Unknown button: " + (words.Length < 2 ? "" : words[1]));
+                    }
+                    else if (words[0] == "hold")
+                    {
+                        Hold(button);
+                    }
+                    else
+                    {
+                        Release(button);
+                    }
+                }
+                else if (words.Length > 1 && !int.TryParse(words[1], out time))
+                {
+                    continue;
+                }
+                else if (words[0] == "wait")
                 {
                     Thread.Sleep(time);
                 }

@@ -216,6 +216,8 @@ namespace XNAMinesweeper.Tests
                 yield return 3;
                 Assert.Equal(2f, Field<XScreenManager>(screen, "screenManager").GameCamera.Zoom);
                 yield return (Action)(() => VirtualGamePad.Release(Buttons.RightTrigger));
+                yield return 2;
+                Assert.Equal(1f, Field<XScreenManager>(screen, "screenManager").GameCamera.Zoom);
             }
         }
 
