@@ -15,7 +15,7 @@ namespace Xframework2
         static Dictionary<string, Song> songs; //List of background songs
         /// <summary>
         /// Last song started by PlayMusicTrack; it is compared against so that the same track is
-        /// not restarted.
+        /// not restarted while it still plays.
         /// </summary>
         static Song currentlyPlayingSong; //This is the currently playing background song
         static Dictionary<string, SoundEffect> soundFX; //List of sound effects
@@ -119,7 +119,7 @@ namespace Xframework2
         /// <param name="pitch">How high or low the pitch of the sound will be (from -1.0 to 1.0) </param>
         /// <param name="pan">How to pan the sound (-1.0 left to 1.0 right)</param>
         /// <param name="loop">Whether the sound should loop</param>
-        public static void PlaySoundEffect(string sfxName, int volume, float pitch, float pan, bool loop)
+        public static void PlaySoundEffect(string sfxName, float volume, float pitch, float pan, bool loop)
         {
             if (soundFX.ContainsKey(sfxName))
             {
@@ -165,8 +165,8 @@ namespace Xframework2
         public static void PlayMusicTrack(string songName, bool repeat)
         {
             // Asking for the song already playing does nothing, and IsRepeating keeps its earlier
-            // value.
-            if (songs.ContainsKey(songName) && songs[songName] != currentlyPlayingSong)
+            // value; a song that has finished or been stopped starts again.
+            if (songs.ContainsKey(songName) && (songs[songName] != currentlyPlayingSong || MediaPlayer.State == MediaState.Stopped))
             {
                 MediaPlayer.Play(songs[songName]);
                 currentlyPlayingSong = songs[songName];
@@ -198,8 +198,11 @@ namespace Xframework2
 
             initialized = false;
 
-            // Disposing the manager also unloads everything it loaded, including the songs still
-            // listed in songs.
+            // The songs are stopped and forgotten before the manager that loaded them unloads
+            // them.
+            MediaPlayer.Stop();
+            songs.Clear();
+            currentlyPlayingSong = null;
             content.Dispose();
             content = null;
         }

@@ -69,9 +69,8 @@ namespace Xframework2
 
         public override void Update(GameTime gameTime)
         {
-            // Milliseconds component of the elapsed time, so dT is in ms and ignores whole
-            // seconds.
-            float dT = gameTime.ElapsedGameTime.Milliseconds;
+            // Elapsed time in ms, whole seconds included.
+            float dT = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
             inputHelper.Update(dT);
             gameCamera.Update();
             screensToDraw.Clear(); //clear list containing screens to draw
@@ -110,6 +109,14 @@ namespace Xframework2
                     // Killed screens are dropped here after their final Update.
                     screen.OnDeinitialize();
                 }
+            }
+
+            // A screen left on top because the one above it was killed gains focus again; a
+            // screen added during this update already gained it in addScreen.
+            XGameScreen oldTop = screensToUpdate.Count > 0 ? screensToUpdate[screensToUpdate.Count - 1] : null;
+            if (oldTop != null && oldTop.CanKill && screens.Count > 0 && screensToUpdate.Contains(screens[screens.Count - 1]))
+            {
+                screens[screens.Count - 1].OnGainFocus();
             }
         }
 

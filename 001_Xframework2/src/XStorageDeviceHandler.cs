@@ -51,9 +51,9 @@ namespace Xframework2
                     Guide.BeginShowStorageDeviceSelector(new AsyncCallback(deviceSelected), new object());
                 }
 
-                // A removed device is cleared and the player is asked whether to disable saving.
-                // The flag stays set until the message box ends.
-                if (device != null && !device.IsConnected)
+                // A removed device is cleared and the player is asked whether to disable saving,
+                // once no other guide is showing. The flag stays set until the message box ends.
+                if (device != null && !device.IsConnected && !Guide.IsVisible)
                 {
                     device = null;
                     attemptingToObtainDevice = true;

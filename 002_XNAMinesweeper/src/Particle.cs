@@ -74,14 +74,14 @@ namespace XNAMinesweeper
             SourceRect = rect;
         }
         /// <summary>
-        /// Velocity, position and rotation move by a fixed step per call and ignore dt, so their
-        /// speed depends on the call rate. Only the lifetime clock uses dt.
+        /// Position and rotation move by a fixed step per call and ignore dt, so their speed
+        /// depends on the call rate. Acceleration is per unit of dt, like the lifetime clock.
         /// </summary>
         public void Update(float dt)
         {
             // Acceleration is added before the move, so the first update already uses the sped-up
             // velocity.
-            Velocity += Acceleration;
+            Velocity += Acceleration * dt;
             Position += Velocity;
             Rotation += RotationSpeed;
             TimeSinceStart += dt;

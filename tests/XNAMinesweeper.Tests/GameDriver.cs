@@ -86,13 +86,15 @@ namespace XNAMinesweeper.Tests
             using (Process child = Process.Start(start))
             {
                 Task<string> error = child.StandardError.ReadToEndAsync();
-                string output = child.StandardOutput.ReadToEnd();
+                Task<string> output = child.StandardOutput.ReadToEndAsync();
+                // A game that hangs is killed, so its test fails instead of waiting forever.
                 if (!child.WaitForExit(300000))
                 {
                     child.Kill(true);
+                    child.WaitForExit();
                 }
-                Assert.True(child.ExitCode == 0, output + error.Result);
-                return output.Contains("ended: True");
+                Assert.True(child.ExitCode == 0, output.Result + error.Result);
+                return output.Result.Contains("ended: True");
             }
         }
 

@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using Xframework2;
 using XNAMinesweeper.GameScreens;
 using Xunit;
@@ -130,8 +131,13 @@ namespace XNAMinesweeper.Tests
                 Assert.Equal(6, Field<int>(Top(game), "selectedEntry"));
                 yield return Buttons.DPadDown;
                 Assert.Equal(0, Field<int>(Top(game), "selectedEntry"));
+                Assert.Equal(MediaState.Playing, MediaPlayer.State);
+                yield return (Action)MediaPlayer.Stop;
                 yield return Buttons.B;
                 yield return TopIs<SplashScreen>(game);
+                yield return Buttons.A;
+                yield return TopIs<MainMenu>(game);
+                Assert.Equal(MediaState.Playing, MediaPlayer.State);
             }
         }
 
@@ -269,7 +275,9 @@ namespace XNAMinesweeper.Tests
                 {
                     yield return Buttons.B;
                 }
+                yield return Buttons.LeftTrigger;
                 yield return loseAfterFirstReveal(game);
+                Assert.False(board.UsedBomb);
                 yield return 60;
                 string played = snapshot(board);
                 yield return Choose(1);

@@ -226,7 +226,7 @@ namespace XNAMinesweeper.Tests
         }
 
         [Fact]
-        public void ACorruptSaveGoesBackToTheMenu()
+        public void ACorruptOrMissingSaveGoesBackToTheMenu()
         {
             string root = Path.Combine(Path.GetTempPath(), "xnams-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(root, "XNAMinesweeper"));
@@ -242,6 +242,61 @@ namespace XNAMinesweeper.Tests
                 yield return 5;
                 Assert.IsType<MainMenu>(Top(game));
                 Assert.Empty(Screens(game).OfType<MainGameScreen>());
+
+                yield return Choose(0);
+                yield return TopIs<GameDifficultyMenu>(game);
+                File.Delete(Path.Combine(root, "XNAMinesweeper", "SaveGame"));
+                yield return Choose(5);
+                yield return 5;
+                Assert.IsType<MainMenu>(Top(game));
+                Assert.Empty(Screens(game).OfType<MainGameScreen>());
+            }
+        }
+
+        /// <summary>
+        /// Counts the times it gains focus.
+        /// </summary>
+        class FocusScreen : XGameScreen
+        {
+            public int Focused;
+
+            public FocusScreen(bool isPopup)
+                : base(isPopup)
+            {
+            }
+
+            public override void OnGainFocus()
+            {
+                Focused++;
+            }
+
+            public override void HandleEvents(float dT, XInput input)
+            {
+            }
+
+            public override void Draw(Microsoft.Xna.Framework.Graphics.SpriteBatch batch, XPrimitiveBatch primitiveBatch)
+            {
+            }
+        }
+
+        [Fact]
+        public void TheScreenBeneathAClosedScreenGainsFocusAgain()
+        {
+            Run(script);
+
+            IEnumerable<object> script(Game1 game)
+            {
+                yield return TopIs<SplashScreen>(game);
+                XScreenManager manager = game.Components.OfType<XScreenManager>().First();
+                FocusScreen below = new FocusScreen(false);
+                FocusScreen popup = new FocusScreen(true);
+                manager.addScreen(below);
+                manager.addScreen(popup);
+                yield return 2;
+                popup.ExitScreen();
+                yield return 2;
+                Assert.Same(below, Top(game));
+                Assert.Equal(2, below.Focused);
             }
         }
 

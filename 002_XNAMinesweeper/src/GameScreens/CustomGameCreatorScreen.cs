@@ -59,13 +59,13 @@ namespace XNAMinesweeper.GameScreens
         public override void Update(float dT)
         {
             // Keeps at least two cells free of mines. With a 3 by 3 board (9 cells), any mine
-            // count of 8 or more is cut back to 7. When the board is 1 by 1, the limit works out
-            // to -1, even though the bottom limit on mines is 1.
+            // count of 8 or more is cut back to 7. The bottom limit of 1 still holds on boards of
+            // one or two cells.
             if (mineOption.Value >= heightOption.Value * widthOption.Value - 1)
             {
                 // Casting to int before multiplying matters: 500 by 500 gives 250000, and
                 // subtracting 2 gives 249998.
-                mineOption.Value = (int)heightOption.Value * (int)widthOption.Value - 2;
+                mineOption.Value = Math.Max(1, (int)heightOption.Value * (int)widthOption.Value - 2);
             }
             base.Update(dT);
         }

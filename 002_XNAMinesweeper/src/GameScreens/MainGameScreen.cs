@@ -33,8 +33,9 @@ namespace XNAMinesweeper.GameScreens
         float rightTimer;
 
         /// <summary>
-        /// Every A, B, Y and trigger press is recorded here with the cursor position, so a save can
-        /// rebuild the game by replaying the same presses on a board built from the same seed.
+        /// Every A, B, Y and trigger press, and each left trigger release, is recorded here with
+        /// the cursor position, so a save can rebuild the game by replaying the same presses on a
+        /// board built from the same seed.
         /// </summary>
         List<GameMove> gameMoves = new List<GameMove>();
         GameStats stats;
@@ -88,8 +89,7 @@ namespace XNAMinesweeper.GameScreens
                 loadGame(loadGamePath);
 
                 // Blocks until the board is loaded or the screen is asked to close, such as after
-                // a failed load that exits to the main menu. A failed load that never sets
-                // boardLoaded and never sets CanKill would wait here forever.
+                // a failed load that exits to the main menu.
                 while(!boardLoaded && !CanKill)
                 {
                     Thread.Sleep(100);
@@ -278,11 +278,11 @@ namespace XNAMinesweeper.GameScreens
                         }
                     }
                     board.UsingBomb = input.ButtonDown(XInput.ActiveIndex, Buttons.LeftTrigger);
-                    if (input.ButtonPress(XInput.ActiveIndex, Buttons.LeftTrigger))
+                    if (input.ButtonPress(XInput.ActiveIndex, Buttons.LeftTrigger) || input.ButtonRelease(XInput.ActiveIndex, Buttons.LeftTrigger))
                     {
-                        // Only the trigger press is logged. PlaybackMoves flips UsingBomb on each
-                        // logged trigger press, so a replay treats the left trigger as a toggle,
-                        // not as hold to aim.
+                        // The trigger's press and its release are both logged. PlaybackMoves flips
+                        // UsingBomb on each logged trigger move, so a replay aims the bomb only
+                        // while the trigger was held.
                         gameMoves.Add(new GameMove(board.CursorXPos, board.CursorYPos, Buttons.LeftTrigger));
                     }
                     if (input.ButtonPress(XInput.ActiveIndex, Buttons.RightTrigger))
@@ -375,6 +375,11 @@ namespace XNAMinesweeper.GameScreens
                         break;
                     case Buttons.LeftTrigger:
                         board.UsingBomb = !board.UsingBomb;
+                        // As in play, the cursor size is left alone once the bomb is used.
+                        if (board.UsedBomb)
+                        {
+                            break;
+                        }
                         if (board.UsingBomb)
                         {
                             board.CursorSize = 2;
@@ -612,6 +617,8 @@ namespace XNAMinesweeper.GameScreens
                     List<string> choices = new List<string>();
                     choices.Add("Ok");
                     Guide.BeginShowMessageBox(XInput.ActiveIndex, "Error!", "The save game data has become corrupt and cannot be loaded =[", choices, 0, MessageBoxIcon.Error, null, null);
+                    ExitScreen();
+                    screenManager.addScreen(new MainMenu());
                 }
 
                 container.Dispose();
