@@ -59,7 +59,6 @@ namespace XNAMinesweeper
         public MinesweeperBoard()
         {
             particles.Initialize();
-            var rand = new XRandom();
         }
 
         public void Cleanup()
@@ -88,8 +87,8 @@ namespace XNAMinesweeper
             this.noOfMines = noOfMines;
 
             // Starts the cursor in the middle cell, rounded down; a 9x9 board puts it at (4, 4).
-            activeCellX = (int)Math.Floor((float)width / 2f);
-            activeCellY = (int)Math.Floor((float)height / 2f);
+            activeCellX = (int)Math.Floor(width / 2f);
+            activeCellY = (int)Math.Floor(height / 2f);
             
             
 
@@ -326,7 +325,7 @@ namespace XNAMinesweeper
             // Total spread is 20 ms per cell, capped at 800 ms, then divided by the count. For
             // example 10 cells spread over 200 ms gives 20 ms each, and 100 cells spread over 800
             // ms gives 8 ms each.
-            float timeToAnimateOver = 200 * Math.Min(0.1f * cellstoReveal.Count, 4) / (float)(cellstoReveal.Count);
+            float timeToAnimateOver = 200 * Math.Min(0.1f * cellstoReveal.Count, 4) / cellstoReveal.Count;
             cellstoReveal.Sort(new CellComparer()); //Sorts for the expanding look
 
             for (int i = 0; i < cellstoReveal.Count; i++)
@@ -541,7 +540,7 @@ namespace XNAMinesweeper
             minesToDetonate.Clear();
 
             // Spreads the blasts evenly over 2000 ms; 40 mines go off 50 ms apart.
-            float timeToAnimateOver = (2000f) / (float)(detonationOrder.Count);
+            float timeToAnimateOver = 2000f / detonationOrder.Count;
             float delay = 0;
             foreach(Cell cell in detonationOrder)
             {
@@ -698,10 +697,10 @@ namespace XNAMinesweeper
             // Culls to the cells under the camera, widened by one cell on each side and clamped to
             // the board. This assumes the board starts at world origin, since Position is ignored
             // here.
-            int minX = (int)MathHelper.Clamp((float)Math.Floor((float)camRect.Left / CellSize.X - 1), 0, width);
-            int maxX = (int)MathHelper.Clamp((float)Math.Ceiling((float)camRect.Right / CellSize.X + 1), 0, width);
-            int minY = (int)MathHelper.Clamp((float)Math.Floor((float)camRect.Top / CellSize.Y - 1), 0, height);
-            int maxY = (int)MathHelper.Clamp((float)Math.Ceiling((float)camRect.Bottom / CellSize.Y + 1), 0, height);
+            int minX = (int)MathHelper.Clamp((float)Math.Floor(camRect.Left / CellSize.X - 1), 0, width);
+            int maxX = (int)MathHelper.Clamp((float)Math.Ceiling(camRect.Right / CellSize.X + 1), 0, width);
+            int minY = (int)MathHelper.Clamp((float)Math.Floor(camRect.Top / CellSize.Y - 1), 0, height);
+            int maxY = (int)MathHelper.Clamp((float)Math.Ceiling(camRect.Bottom / CellSize.Y + 1), 0, height);
 
             for (int y = minY; y < maxY; y++)
             {

@@ -17,10 +17,9 @@ namespace Xframework2
         {
             content = new ContentManager(game.Services);
             content.RootDirectory = ("Content");
-            XFont temp = new XFont(content.Load<SpriteFont>("Fonts//StandardFont"));
             // Fallback entry used by GetXFont; Initialize must run before any lookup. Calling it
             // twice throws on the duplicate key.
-            fonts.Add("ERRORFONTNOTFOUND", temp);
+            fonts.Add("ERRORFONTNOTFOUND", new XFont(content.Load<SpriteFont>("Fonts//StandardFont")));
             initialized = true;
         }
 

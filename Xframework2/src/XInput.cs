@@ -139,8 +139,7 @@ namespace Xframework2
         #region right stick
         public Vector2 RightThumbstick(PlayerIndex p)
         {
-            Vector2 right = CurrentGamePadStates[(int)p].ThumbSticks.Right;
-            return right;
+            return CurrentGamePadStates[(int)p].ThumbSticks.Right;
         }
 
         public Vector2 OldRightThumbstick(PlayerIndex p)
@@ -160,8 +159,7 @@ namespace Xframework2
         #region left stick
         public Vector2 LeftThumbstick(PlayerIndex p)
         {
-            Vector2 left = CurrentGamePadStates[(int)p].ThumbSticks.Left;
-            return left;
+            return CurrentGamePadStates[(int)p].ThumbSticks.Left;
         }
 
         public Vector2 OldLeftThumbstick(PlayerIndex p)

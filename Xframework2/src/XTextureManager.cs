@@ -18,8 +18,7 @@ namespace Xframework2
             content = new ContentManager(game.Services);
             content.RootDirectory = ("Content");
             // Error texture stored as a 1x1 sheet so the whole image is one frame.
-            XTexture2D temp = new XTexture2D(content.Load<Texture2D>("Images//Error"), "ERRORTEXTURENOTFOUND",1,1);
-            textures.Add("ERRORTEXTURENOTFOUND", temp);
+            textures.Add("ERRORTEXTURENOTFOUND", new XTexture2D(content.Load<Texture2D>("Images//Error"), "ERRORTEXTURENOTFOUND",1,1));
             initialized = true;
         }
 
@@ -66,7 +65,7 @@ namespace Xframework2
             {
                 // Never fails for a missing id; callers cannot tell a miss from a hit except by
                 // TexId.
-                return (XTexture2D)textures["ERRORTEXTURENOTFOUND"];
+                return textures["ERRORTEXTURENOTFOUND"];
             }
             return textures[texId];
         }

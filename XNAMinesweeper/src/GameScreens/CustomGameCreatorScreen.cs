@@ -63,9 +63,7 @@ namespace XNAMinesweeper.GameScreens
             // one or two cells.
             if (mineOption.Value >= heightOption.Value * widthOption.Value - 1)
             {
-                // Casting to int before multiplying matters: 500 by 500 gives 250000, and
-                // subtracting 2 gives 249998.
-                mineOption.Value = Math.Max(1, (int)heightOption.Value * (int)widthOption.Value - 2);
+                mineOption.Value = Math.Max(1, heightOption.Value * widthOption.Value - 2);
             }
             base.Update(dT);
         }
@@ -105,7 +103,7 @@ namespace XNAMinesweeper.GameScreens
             // This screen exits before the next one is added, so only one menu screen stays on the
             // stack.
             this.ExitScreen();
-            screenManager.addScreen(new MainGameScreen((int)widthOption.Value, (int)heightOption.Value, (int)mineOption.Value, "Custom"));
+            screenManager.addScreen(new MainGameScreen(widthOption.Value, heightOption.Value, mineOption.Value, "Custom"));
         }
 
         public void Back(object sender, EventArgs e)

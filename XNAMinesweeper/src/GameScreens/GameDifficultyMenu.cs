@@ -143,9 +143,7 @@ namespace XNAMinesweeper.GameScreens
             XTexture2D menu = XTextureManager.GetXTex2d("MenuBG");
             batch.Draw(menu.Tex, new Vector2(640, 360), null, Color.White, 0.0f, new Vector2(menu.FrameWidth, menu.FrameHeight) * 0.5f, 1.0f, SpriteEffects.None, 0.0f);
 
-            string titleText = "Select game";
-
-            XFontManager.GetXFont("StandardFont").Print(batch, titleText, new Vector2(640, 200), Color.Black, 0.0f, 1.5f, SpriteEffects.None, 0.0f);
+            XFontManager.GetXFont("StandardFont").Print(batch, "Select game", new Vector2(640, 200), Color.Black, 0.0f, 1.5f, SpriteEffects.None, 0.0f);
 
             // The batch is ended so the base class can draw the menu entries in its own Begin/End
             // pair between the background and the HUD.

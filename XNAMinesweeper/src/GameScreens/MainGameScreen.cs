@@ -316,8 +316,7 @@ namespace XNAMinesweeper.GameScreens
             endGameScreenUp = false;
             stopReplay = false;
 
-            Thread t = new Thread(PlaybackMoves);
-            t.Start();
+            new Thread(PlaybackMoves).Start();
         }
 
         /// <summary>

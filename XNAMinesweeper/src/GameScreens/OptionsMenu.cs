@@ -42,8 +42,8 @@ namespace XNAMinesweeper.GameScreens
         {
             // Values are written back every frame, so a change takes effect while the menu is
             // still open; 0.01 maps 0..100 back to 0..1.
-            XAudioEngine.MusicVolume = (float)musicVolume.Value * 0.01f;
-            XAudioEngine.SFXVolume = (float)sfxVolume.Value * 0.01f;
+            XAudioEngine.MusicVolume = musicVolume.Value * 0.01f;
+            XAudioEngine.SFXVolume = sfxVolume.Value * 0.01f;
             base.Update(dT);
         }
 
