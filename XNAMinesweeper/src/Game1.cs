@@ -38,8 +38,8 @@ namespace XNAMinesweeper
         {
             // The button prompts and text positions on the screens are fixed pixel values laid out
             // for this 1280x720 back buffer.
-            graphics.PreferredBackBufferWidth = 1280;
-            graphics.PreferredBackBufferHeight = 720;
+            graphics.PreferredBackBufferWidth = ScreenDimensions.X;
+            graphics.PreferredBackBufferHeight = ScreenDimensions.Y;
 
             // Applies the resolution before the managers and screens start, so that the sizes they
             // read afterwards match it.

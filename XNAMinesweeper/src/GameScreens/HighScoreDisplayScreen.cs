@@ -34,9 +34,8 @@ namespace XNAMinesweeper.GameScreens
                 currentChoice--;
                 if (currentChoice < 0)
                 {
-                    // Wraps from the first difficulty to the last. The 3 must match the last index
-                    // of difficultys.
-                    currentChoice = 3;
+                    // Wraps from the first difficulty to the last.
+                    currentChoice = difficultys.Length - 1;
                 }
 
                 XAudioEngine.PlaySoundEffect("MenuMove");
@@ -47,7 +46,7 @@ namespace XNAMinesweeper.GameScreens
             if (input.ButtonPress(XInput.ActiveIndex, Buttons.DPadRight) || input.ButtonPress(XInput.ActiveIndex, Buttons.LeftThumbstickRight) || input.ButtonPress(XInput.ActiveIndex, Buttons.RightThumbstickRight))
             {
                 currentChoice++;
-                if (currentChoice > 3)
+                if (currentChoice > difficultys.Length - 1)
                 {
                     currentChoice = 0;
                 }

@@ -35,11 +35,10 @@ namespace XNAMinesweeper.GameScreens
             
             XFontManager.GetXFont("StandardFont").Print(batch, "Thanks for playing =]", new Vector2(640, 200), Color.Black, 0.0f, 1.5f);
             
-            Vector2 pos = new Vector2(640, 360);;
+            Vector2 pos = new Vector2(640, 360);
             float multiplier = 40.0f;
 
-            // The bound is fixed at 4 and must match the length of text.
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < text.Length; i++)
             {
                 XFontManager.GetXFont("StandardFont").Print(batch, text[i], pos, Color.Black);
                 // Each line sits 40 units below the previous one, so the four lines span Y 360 to
