@@ -110,12 +110,12 @@ namespace XNAMinesweeper
             float rotationSpeed = rand.NextFloat(minRotationSpeed, maxRotationSpeed);
 
             // Picks one of the four 32x32 frames in the 2x2 particle sheet.
-            int a = rand.NextInt(2);
-            int b = rand.NextInt(2);
+            int frameCol = rand.NextInt(2);
+            int frameRow = rand.NextInt(2);
             // then initialize it with those random values.  initialize will save
             // the values that are passed in, and perform some conversions on them
             // to prepare them for per-frame use.
-            Rectangle sourceRect = new Rectangle(a * 32, b * 32, 32, 32);
+            Rectangle sourceRect = new Rectangle(frameCol * 32, frameRow * 32, 32, 32);
             p.Initialize(
                 where + (direction * rand.NextFloat(0f, 16f)),
                 velocity * direction,
@@ -190,11 +190,9 @@ namespace XNAMinesweeper
                 // p.Scale.  lets compute that now.
                 float scale = p.Scale * (.75f + .25f * age);
 
-                Texture2D result = XTextureManager.GetTex2d("Particle");
-
                 // actually draw the sprite!
                 spriteBatch.Draw(
-                    result,
+                    XTextureManager.GetTex2d("Particle"),
                     p.Position,
                     p.SourceRect,
                     color,

@@ -14,7 +14,7 @@ namespace XNAMinesweeper.GameScreens
     {
         private const string loseText = "Game Over, you hit a mine! =[";
         private const string winText = "You won! :D";
-        private MainGameScreen sender;
+        private MainGameScreen gameScreen;
 
         private GameStats stats;
 
@@ -27,7 +27,7 @@ namespace XNAMinesweeper.GameScreens
         public GameOverScreen(MainGameScreen game)
             : base(true)
         {
-            this.sender = game;
+            this.gameScreen = game;
 
             XMenuEntry play = new MenuChoice("Play again");
             play.Selected += this.PlayAgain;
@@ -130,13 +130,13 @@ namespace XNAMinesweeper.GameScreens
         {
             // The game screen stays below this one and is reset, so closing this screen goes back
             // to play.
-            this.sender.ResetBoard(false);
+            this.gameScreen.ResetBoard(false);
             this.ExitScreen();
         }
 
         public void ShowReplay(Object sender, EventArgs e)
         {
-            this.sender.ShowReplay();
+            this.gameScreen.ShowReplay();
             this.ExitScreen();
         }
 
@@ -145,7 +145,7 @@ namespace XNAMinesweeper.GameScreens
             this.ExitScreen();
             // Both screens close before the main menu is added, so no finished game stays on the
             // stack.
-            this.sender.ExitScreen();
+            this.gameScreen.ExitScreen();
             screenManager.addScreen(new MainMenu());
         }
 
@@ -160,7 +160,7 @@ namespace XNAMinesweeper.GameScreens
         protected override void OnMenuExit()
         {
             this.ExitScreen();
-            this.sender.ExitScreen();
+            this.gameScreen.ExitScreen();
             screenManager.addScreen(new MainMenu());
         }
     }

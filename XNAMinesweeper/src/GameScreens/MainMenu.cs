@@ -25,47 +25,47 @@ namespace XNAMinesweeper.GameScreens
 
         private void loadMenu()
         {
-            MenuChoice temp;
-            temp = new MenuChoice("Play Game");
-            temp.Selected += new EventHandler<EventArgs>(PlayGame);
-            temp.Position = new Vector2(640, 300);
-            this.menuEntries.Add(temp);
-            temp = new MenuChoice("Options");
-            temp.Selected += new EventHandler<EventArgs>(ShowOptions);
-            temp.Position = new Vector2(640, 340);
-            this.menuEntries.Add(temp);
-            temp = new MenuChoice("Controls");
-            temp.Selected += new EventHandler<EventArgs>(ShowHelp);
-            temp.Position = new Vector2(640, 380);
-            this.menuEntries.Add(temp);
-            temp = new MenuChoice("Fastest Times");
-            temp.Selected += new EventHandler<EventArgs>(ShowHighScores);
-            temp.Position = new Vector2(640, 420);
-            this.menuEntries.Add(temp);
-            temp = new MenuChoice("Credits");
-            temp.Selected += new EventHandler<EventArgs>(ShowCredits);
-            temp.Position = new Vector2(640, 460);
-            this.menuEntries.Add(temp);
+            MenuChoice choice;
+            choice = new MenuChoice("Play Game");
+            choice.Selected += new EventHandler<EventArgs>(PlayGame);
+            choice.Position = new Vector2(640, 300);
+            this.menuEntries.Add(choice);
+            choice = new MenuChoice("Options");
+            choice.Selected += new EventHandler<EventArgs>(ShowOptions);
+            choice.Position = new Vector2(640, 340);
+            this.menuEntries.Add(choice);
+            choice = new MenuChoice("Controls");
+            choice.Selected += new EventHandler<EventArgs>(ShowHelp);
+            choice.Position = new Vector2(640, 380);
+            this.menuEntries.Add(choice);
+            choice = new MenuChoice("Fastest Times");
+            choice.Selected += new EventHandler<EventArgs>(ShowHighScores);
+            choice.Position = new Vector2(640, 420);
+            this.menuEntries.Add(choice);
+            choice = new MenuChoice("Credits");
+            choice.Selected += new EventHandler<EventArgs>(ShowCredits);
+            choice.Position = new Vector2(640, 460);
+            this.menuEntries.Add(choice);
             // In trial mode "Purchase Full Game" takes the slot at y=500, and "Exit Game" moves
             // down 40 pixels to 540 to keep the same spacing.
             if (Guide.IsTrialMode)
             {
-                temp = new MenuChoice("Purchase Full Game");
-                temp.Selected += new EventHandler<EventArgs>(Purchase);
-                temp.Position = new Vector2(640, 500);
-                this.menuEntries.Add(temp);
+                choice = new MenuChoice("Purchase Full Game");
+                choice.Selected += new EventHandler<EventArgs>(Purchase);
+                choice.Position = new Vector2(640, 500);
+                this.menuEntries.Add(choice);
 
-                temp = new MenuChoice("Exit Game");
-                temp.Selected += new EventHandler<EventArgs>(ExitGame);
-                temp.Position = new Vector2(640, 540);
-                this.menuEntries.Add(temp);
+                choice = new MenuChoice("Exit Game");
+                choice.Selected += new EventHandler<EventArgs>(ExitGame);
+                choice.Position = new Vector2(640, 540);
+                this.menuEntries.Add(choice);
             }
             else
             {
-                temp = new MenuChoice("Exit Game");
-                temp.Selected += new EventHandler<EventArgs>(ExitGame);
-                temp.Position = new Vector2(640, 500);
-                this.menuEntries.Add(temp);
+                choice = new MenuChoice("Exit Game");
+                choice.Selected += new EventHandler<EventArgs>(ExitGame);
+                choice.Position = new Vector2(640, 500);
+                this.menuEntries.Add(choice);
             }
         }
 
