@@ -15,9 +15,10 @@ using static XNAMinesweeper.Tests.GameDriver;
 namespace XNAMinesweeper.Tests
 {
     /// <summary>
-    /// One test a job, each driving Game1 with the virtual controller as a player would.
+    /// One test for each thing a player does, each driving Game1 with the virtual controller as a
+    /// player would.
     /// </summary>
-    public class JobTests
+    public class GameplayTests
     {
         internal static IEnumerable<object> ToMainMenu(Game1 game)
         {

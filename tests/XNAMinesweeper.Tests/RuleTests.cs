@@ -7,12 +7,12 @@ using Xframework2;
 using XNAMinesweeper.GameScreens;
 using Xunit;
 using static XNAMinesweeper.Tests.GameDriver;
-using static XNAMinesweeper.Tests.JobTests;
+using static XNAMinesweeper.Tests.GameplayTests;
 
 namespace XNAMinesweeper.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on: the board, the fastest times, the save file, the camera and the
+    /// The rules that play rests on: the board, the fastest times, the save file, the camera and the
     /// seeded random.
     /// </summary>
     public class RuleTests
